@@ -1,0 +1,17 @@
+using System;
+
+[Serializable]
+public class SpecialItemConf
+{
+    #region unity_schema_fields
+	[UnityEngine.SerializeField]
+    private float m_inflatedDuckForce;
+    #endregion
+	
+    #region accessors
+    public float InflatedDuckForce
+    {
+        get { return m_inflatedDuckForce; }
+    }
+    #endregion
+}
