@@ -399,7 +399,7 @@ public static class UiNotifications
 					m_entityEngine.addEntitySprite(popupEntityId, textId, m_fontEngine.m_spriteEngine, true);
 				}
 			}
-			else if (type == PopupType.Alert)
+			else if (type == PopupType.Alert || type == PopupType.GearShopConfirmBuy)
 			{
 				popupEntityId = m_entityEngine.addEntity(EntityType.UiElement, origin);
 				if (popupEntityId >= 0)

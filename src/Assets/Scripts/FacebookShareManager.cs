@@ -64,6 +64,10 @@ public class FacebookShareManager : MonoBehaviour
 		          " with result " + 
 		          MSDK.SocialConnection_ResultConnect(MSDK.msdk_NetworkId.FACEBOOK));
 		}
+		else
+		{
+			m_connectedToFacebook = true;
+		}
 
         GC.Collect();
 
