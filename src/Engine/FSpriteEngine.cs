@@ -42,11 +42,13 @@ public class FSpriteEngine
 	public FSprite[] m_sprites;
 	public GameObject spriteEngineGameObject;
 	internal Vector3 m_offset;
+	Material m_material;
 	FTweens m_tweens = new FTweens();
 
 	public FSpriteEngine(Material material, Camera camera, int layer, int maxSprites, int sheetWidth, int sheetHeight, bool allowScaling, bool usePixelPerfectCoordinateConversion, Vector3 offset = default(Vector3), Shader _shader = null)
 	{
 		m_offset = offset;
+		m_material = material;
 		m_sprites = new FSprite[maxSprites];
 		for (int i = 0; i < maxSprites; i++)
 			m_sprites[i] = new FSprite();
@@ -135,6 +137,7 @@ public class FSpriteEngine
 	{
 		GameObject go = new GameObject("FSpriteEngine clone");
 		go.transform.position = m_offset;
+		go.AddComponent<Renderer>().material = m_material;
 		return go;
 	}
 

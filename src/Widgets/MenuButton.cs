@@ -77,7 +77,7 @@ public class MenuButton : UiEntityBase
 
 	private static MenuButton nearestAt(Vector2 p)
 	{
-		s_buttons.RemoveAll(b => b.m_entityId < 0 || !b.m_entityEngine.m_entities[b.m_entityId].active || b.m_entityEngine.m_entities[b.m_entityId].logic != b);
+		s_buttons.RemoveAll(b => !b.m_spriteEngine.spriteEngineGameObject || b.m_entityId < 0 || !b.m_entityEngine.m_entities[b.m_entityId].active || b.m_entityEngine.m_entities[b.m_entityId].logic != b);
 		MenuButton best = null;
 		foreach (MenuButton b in s_buttons)
 		{

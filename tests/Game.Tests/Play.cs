@@ -14,6 +14,7 @@ public static class Play
 		UiNotifications.button1 = null;
 		UiNotifications.button2 = null;
 		UiNotifications.s_closeButton = null;
+		UiNotifications.isOkPRessed = UiNotifications.isCancelPRessed = false;
 		Main main = Player.Launch(args);
 		Host.Step(1);
 		return main;
