@@ -8,9 +8,7 @@ public class GameSceneTests
 	// As a player: play on the main menu, the system on the star map, then the mission's button
 	static GameScene EnterMission(int system, int mission)
 	{
-		Play.Tap(Play.Field<MenuButton>(Play.MenuState, "m_playButton"));
-		Play.Tap(Play.Field<StarMap>(Play.MenuState, "m_starMap").systems[system]);
-		Play.Tap(Play.Field<SelectMissionButton[]>(Play.MenuState, "m_missionButtons")[mission]);
+		Play.Tap(Play.Field<SelectMissionButton[]>(Play.ToMissions(system), "m_missionButtons")[mission]);
 		Assert.IsType<GameState>(Main.m_gameScene.m_stateMachine.getCurrentState());
 		return Main.m_gameScene;
 	}

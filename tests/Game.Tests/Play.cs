@@ -28,6 +28,20 @@ public static class Play
 		return main;
 	}
 
+	// As a player: play on the main menu, then the system on the star map
+	public static SolarSystemsState ToSystems()
+	{
+		Tap(Field<MenuButton>(MenuState, "m_playButton"));
+		Frames(10);
+		return Assert.IsType<SolarSystemsState>(MenuState);
+	}
+
+	public static MenuMissionsSelectState ToMissions(int system)
+	{
+		Tap(Field<StarMap>(ToSystems(), "m_starMap").systems[system]);
+		return Assert.IsType<MenuMissionsSelectState>(MenuState);
+	}
+
 	public static void Frames(int n) { Host.Step(n); }
 
 	// Taps the button's centre, then lets the frame that reads it run

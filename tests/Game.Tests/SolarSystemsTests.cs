@@ -11,19 +11,6 @@ public class SolarSystemsTests
 
 	static bool Popup(string text) { return UiNotifications.popupOnScreen && Shows(UiNotifications.m_fontEngine, text); }
 
-	static SolarSystemsState ToSystems()
-	{
-		Play.Tap(Play.Field<MenuButton>(Play.MenuState, "m_playButton"));
-		Play.Frames(10);
-		return Assert.IsType<SolarSystemsState>(Play.MenuState);
-	}
-
-	static MenuMissionsSelectState ToMissions(int system)
-	{
-		Play.Tap(Play.Field<StarMap>(ToSystems(), "m_starMap").systems[system]);
-		return Assert.IsType<MenuMissionsSelectState>(Play.MenuState);
-	}
-
 	static SelectMissionButton[] Buttons(MenuMissionsSelectState s) { return Play.Field<SelectMissionButton[]>(s, "m_missionButtons"); }
 
 	[Fact]
@@ -32,7 +19,7 @@ public class SolarSystemsTests
 		Play.ToMainMenu();
 		Options.stat_starCount = 37;
 		PlayerPrefs.SetInt("SolarSystemUnlocked2", 1);
-		SolarSystemsState state = ToSystems();
+		SolarSystemsState state = Play.ToSystems();
 		StarMap map = Play.Field<StarMap>(state, "m_starMap");
 		Assert.Equal(12, map.systems.Length);
 		Assert.True(Shows(Main.m_menuScene.m_fontEngineSmall, "37"));
@@ -55,7 +42,7 @@ public class SolarSystemsTests
 	public void FreeCoinsShowAnAlertThatHidesTheScreenUntilClosed(string option, int coins)
 	{
 		Play.ToMainMenu(option.Split(' ', System.StringSplitOptions.RemoveEmptyEntries));
-		SolarSystemsState state = ToSystems();
+		SolarSystemsState state = Play.ToSystems();
 		MenuButton shop = Play.Field<MenuButton>(state, "m_shopButton");
 		Play.Tap(Play.Field<MenuButton>(state, "m_adColonyButton"));
 		Play.Frames(15);
@@ -100,7 +87,7 @@ public class SolarSystemsTests
 		Play.ToMainMenu(option.Split(' ', System.StringSplitOptions.RemoveEmptyEntries));
 		PlayerPrefs.SetInt("Stars_0_0", 2);
 		PlayerPrefs.SetInt("Stars_0_5", 1);
-		SelectMissionButton[] buttons = Buttons(ToMissions(0));
+		SelectMissionButton[] buttons = Buttons(Play.ToMissions(0));
 		Assert.Equal(locks, string.Concat(buttons.Select(b => b.isLocked ? "L" : "o")));
 		Assert.True(Shows(Main.m_fontEngineSmall, "3/45"));
 		Play.Tap(buttons[2]);
@@ -123,7 +110,7 @@ public class SolarSystemsTests
 	{
 		Play.ToMainMenu();
 		Options.coins = 120;
-		IState from = fromMissions ? ToMissions(0) : ToSystems();
+		IState from = fromMissions ? Play.ToMissions(0) : Play.ToSystems();
 		if (fromMissions)
 			Play.Key(KeyCode.X);
 		else
@@ -150,7 +137,7 @@ public class SolarSystemsTests
 	{
 		Play.ToMainMenu();
 		Options.coins = 40;
-		Play.Tap(Play.Field<MenuButton>(ToSystems(), "m_shopButton"));
+		Play.Tap(Play.Field<MenuButton>(Play.ToSystems(), "m_shopButton"));
 		Play.Tap(ShopItems()[1]);
 		Play.Frames(15);
 		Assert.True(Popup(Strings.get(StringID.SHOP_NOT_ENOUGH_COINS)));
