@@ -111,7 +111,7 @@ public class Main : MonoBehaviour
 	{
 		for (int i = 0; i < m_shortCutSpriteEngine.m_sprites.Length; i++)
 		{
-			if (m_shortCutSpriteEngine.m_sprites[i] != null && m_shortCutSpriteEngine.m_sprites[i].active)
+			if (m_shortCutSpriteEngine.m_sprites[i].active)
 			{
 				m_shortCutSpriteEngine.setSpriteVisibility(i, _show);
 			}

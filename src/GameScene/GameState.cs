@@ -31,13 +31,6 @@ public class GameState : State
 		Main.m_fontEngineSmall.setStringVisibility(m_tapTextId, true);
 	}
 
-	private static bool isOn(MenuButton button, int touchId)
-	{
-		Vector2 center = button.originalPosition;
-		Vector2 d = FTouchManager.getTouch(touchId).position - center;
-		return Mathf.Abs(d.x) <= button.touchSize.x * 0.5f && Mathf.Abs(d.y) <= button.touchSize.y * 0.5f;
-	}
-
 	// ------------------------------
 	public override void execute()
 	{
@@ -67,7 +60,7 @@ public class GameState : State
 		if (!rabbid.m_hasBeenLaunched)
 		{
 			int touchId = FTouchManager.getFirstTouchId(TouchPhase.Began);
-			if ((touchId >= 0 && !isOn(m_pauseButton, touchId) && !isOn(m_resetButton, touchId)) || ControllerMapping.isKeyDown("buttonA", true))
+			if ((touchId >= 0 && !m_pauseButton.isInside(FTouchManager.getTouch(touchId).position) && !m_resetButton.isInside(FTouchManager.getTouch(touchId).position)) || ControllerMapping.isKeyDown("buttonA", true))
 			{
 				rabbid.m_hasBeenLaunched = true;
 				Main.m_soundEngine.playSound(AudioStorage.get(HSound.ROCKET_LAUNCH), 1f, false);

@@ -69,7 +69,7 @@ public class MenuButton : UiEntityBase
 		return (Vector2)m_entityEngine.m_entities[m_entityId].position + m_alignOffset * (m_scale * Main.m_globalSizeScale);
 	}
 
-	private bool isInside(Vector2 p)
+	public bool isInside(Vector2 p)
 	{
 		Vector2 c = center();
 		return Mathf.Abs(p.x - c.x) <= touchSize.x * 0.5f && Mathf.Abs(p.y - c.y) <= touchSize.y * 0.5f;

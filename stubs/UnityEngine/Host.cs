@@ -100,7 +100,7 @@ namespace UnityEngine
 			{
 				if (c.m_done || c.m_frame == Time.frameCount) continue;
 				if (!live(c.m_owner)) c.m_done = true;
-				else if (c.m_wait is WaitForSeconds ? Time.time >= c.m_until - 1e-4f : !(c.m_wait is Coroutine w) || w.m_done) advance(c);
+				else advance(c);
 			}
 			s_coroutines.RemoveAll(c => c.m_done);
 			foreach (var t in s_timers.ToArray())
@@ -115,7 +115,7 @@ namespace UnityEngine
 
 		static bool live(MonoBehaviour b) => b && b.gameObject.activeSelf;
 
-		// ---- coroutines: run up to the next yield
+		// ---- coroutines: run up to the next yield (the game's only yield null: the next frame)
 		internal static Coroutine startCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
 			if (routine == null) return null;
@@ -127,11 +127,7 @@ namespace UnityEngine
 
 		static void advance(Coroutine c)
 		{
-			if (!c.m_routine.MoveNext()) { c.m_done = true; return; } // one that threw ends too
-			object wait = c.m_routine.Current;
-			if (wait is IEnumerator nested) wait = startCoroutine(c.m_owner, nested, null);
-			c.m_wait = wait;
-			c.m_until = Time.time + (wait is WaitForSeconds s ? s.m_seconds : 0f);
+			if (!c.m_routine.MoveNext()) c.m_done = true; // one that threw ends too
 		}
 
 		// ---- reflection: calls a parameterless method of any visibility; an IEnumerator result runs as a coroutine.

@@ -25,13 +25,12 @@ namespace UnityEngine
 	// This frame's input, set by Host before the frame and cleared after it.
 	public static class Input
 	{
-		internal static HashSet<KeyCode> s_down = new(), s_up = new();
+		internal static HashSet<KeyCode> s_down = new();
 		internal static List<Touch> s_touches = new();
 
 		public static bool anyKeyDown => s_down.Count > 0 || s_touches.Exists(t => t.phase == TouchPhase.Began);
 		public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
 		public static bool GetKey(KeyCode key) => s_down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => s_up.Contains(key); // the frame after a press
 		public static int touchCount => s_touches.Count;
 		public static Touch GetTouch(int index) => s_touches[index];
 		public static string[] GetJoystickNames() => Host.Controller ? new[] { "Gamepad" } : new string[0];
@@ -39,13 +38,11 @@ namespace UnityEngine
 		public static void ResetInputAxes()
 		{
 			s_down.Clear();
-			s_up.Clear();
 			s_touches.Clear();
 		}
 
 		internal static void endFrame()
 		{
-			s_up = new(s_down);
 			s_down.Clear();
 			s_touches.Clear();
 		}

@@ -10,12 +10,10 @@ namespace UnityEngine
 		public static Vector2 zero => new(0f, 0f);
 		public static Vector2 one => new(1f, 1f);
 		public static Vector2 up => new(0f, 1f);
-		public static Vector2 right => new(1f, 0f);
 		public float magnitude => MathF.Sqrt(x * x + y * y);
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
 		public static Vector2 operator *(Vector2 a, float f) => new(a.x * f, a.y * f);
-		public static Vector2 operator *(float f, Vector2 a) => a * f;
 		public static Vector2 operator /(Vector2 a, float f) => new(a.x / f, a.y / f);
 		public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0f);
 		public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
@@ -31,7 +29,6 @@ namespace UnityEngine
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator *(Vector3 a, float f) => new(a.x * f, a.y * f, a.z * f);
-		public static Vector3 operator *(float f, Vector3 a) => a * f;
 		public static Vector3 operator /(Vector3 a, float f) => new(a.x / f, a.y / f, a.z / f);
 	}
 
@@ -42,7 +39,6 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1f) {}
 		public static Color white => new(1f, 1f, 1f);
 		public static Color black => new(0f, 0f, 0f);
-		public static Color clear => new(0f, 0f, 0f, 0f);
 	}
 
 	// Keeps the Euler angles (degrees, 0-360), which is all the game reads.
@@ -65,24 +61,14 @@ namespace UnityEngine
 		public const float PI = MathF.PI;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Sin(float f) => MathF.Sin(f);
-		public static float Cos(float f) => MathF.Cos(f);
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
-		public static float Min(float a, float b) => a < b ? a : b;
-		public static int Min(int a, int b) => a < b ? a : b;
-		public static float Max(float a, float b) => a > b ? a : b;
-		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
-		public static int FloorToInt(float f) => (int)MathF.Floor(f);
-		public static int RoundToInt(float f) => (int)MathF.Round(f);
 	}
 
 	public static class Random
 	{
 		internal static System.Random s_rng = new(1);
 		public static int Range(int min, int max) => max <= min ? min : s_rng.Next(min, max);
-		public static float Range(float min, float max) => min + (max - min) * s_rng.NextSingle();
 	}
 }

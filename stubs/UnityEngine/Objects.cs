@@ -57,7 +57,6 @@ namespace UnityEngine
 		public bool activeSelf { get; private set; }
 		public Light light => GetComponent<Light>();
 
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) : this(name, true) {}
 		internal GameObject(string name, bool scene)
 		{
@@ -108,10 +107,8 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public Light light => gameObject.GetComponent<Light>();
 		public Renderer renderer => gameObject.GetComponent<Renderer>() ?? gameObject.AddComponent<Renderer>();
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public T GetComponent<T>() => gameObject.GetComponent<T>();
 	}
 
 	public class Behaviour : Component { public bool enabled = true; }
@@ -144,7 +141,6 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		public Vector3 position;
-		public Vector3 localPosition { get => position; set => position = value; }
 		public Quaternion rotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 	}
@@ -167,8 +163,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Material() {}
-		public Material(Shader shader) { this.shader = shader; }
-		public Shader shader;
 		public Texture mainTexture;
 		public Vector2 mainTextureScale = Vector2.one;
 		public Color color = Color.white;
@@ -191,20 +185,12 @@ namespace UnityEngine
 
 	public class YieldInstruction {}
 
-	public class WaitForSeconds : YieldInstruction
-	{
-		internal float m_seconds;
-		public WaitForSeconds(float seconds) { m_seconds = seconds; }
-	}
-
-	// A running coroutine; yielding it waits until it ends.
+	// A running coroutine
 	public class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
 		internal string m_name;
 		internal IEnumerator m_routine;
-		internal object m_wait;
-		internal float m_until;
 		internal int m_frame;
 		internal bool m_done;
 	}

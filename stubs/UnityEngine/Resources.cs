@@ -9,7 +9,6 @@ namespace UnityEngine
 	// Assets are files under Host.ResourcesRoot; the file ending gives the kind of asset.
 	public static class Resources
 	{
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 
 		public static Object Load(string path)
 		{

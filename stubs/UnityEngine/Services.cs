@@ -39,11 +39,6 @@ namespace UnityEngine
 		static T get<T>(string key, T defaultValue) => s_prefs.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
 		public static int GetInt(string key, int defaultValue = 0) => get(key, defaultValue);
 		public static void SetInt(string key, int value) => s_prefs[key] = value;
-		public static float GetFloat(string key, float defaultValue = 0f) => get(key, defaultValue);
-		public static void SetFloat(string key, float value) => s_prefs[key] = value;
-		public static string GetString(string key, string defaultValue = "") => get(key, defaultValue);
-		public static void SetString(string key, string value) => s_prefs[key] = value;
-		public static bool HasKey(string key) => s_prefs.ContainsKey(key);
 		public static void DeleteAll() => s_prefs.Clear();
 		public static void Save() {}
 	}
