@@ -118,17 +118,13 @@ public class Main : MonoBehaviour
 		}
 	}
 
-	// Switches the music on or off; back on, the menu music (or the game's, in game) starts again
+	// Switches the music on or off; back on, the menu music starts again (only the menu offers the switch)
 	public static void toggleMusic(bool _inGame)
 	{
 		Options.pref_musicOn = !Options.pref_musicOn;
 		if (!Options.pref_musicOn)
 		{
 			AudioStorage.stopMusic();
-		}
-		else if (_inGame)
-		{
-			AudioStorage.playMusic(HSound.GAME_MUSIC, 1f, "loopMusic", true);
 		}
 		else
 		{
