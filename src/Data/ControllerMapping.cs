@@ -14,10 +14,14 @@ public static class ControllerMapping
 	public static void loadControllerMappings(string state)
 	{
 		TextAsset asset = Resources.Load("ControllerMappings") as TextAsset;
+		// on a TV or a set-top box the lines of "<state>:TV" replace the phone's (they skip the buttons only phones have)
+		string tvState = MSDK.DeviceIsTV() || Main.isAmazonSetTopBox ? state + ":TV" : null;
 		foreach (string line in asset.text.Split('\n'))
 		{
 			string[] cols = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (cols.Length == 7 && cols[0] == state) s_map[state + " " + cols[1]] = cols;
+			if (cols.Length != 7 || (cols[0] != state && cols[0] != tvState)) continue;
+			cols[0] = state;
+			s_map[state + " " + cols[1]] = cols;
 		}
 	}
 

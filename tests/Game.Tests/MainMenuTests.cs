@@ -204,11 +204,18 @@ public class MainMenuTests
 		Assert.True(Play.Logged("Application.Quit"));
 	}
 
-	[Fact]
-	public void ControllerDpadAndAReachTheSfxToggleAndBBacksOutThenCancelsTheExit()
+	// On a phone the d-pad passes news and TV on its way to the options; a TV has neither
+	[Theory]
+	[InlineData(false, new[] { "m_newsButton", "m_tvButton", "m_optionButton" })]
+	[InlineData(true, new[] { "m_optionButton" })]
+	public void ControllerDpadAndAReachTheSfxToggleAndBBacksOutThenCancelsTheExit(bool tv, string[] leftwards)
 	{
-		Play.ToMainMenu("--controller");
-		Play.Key(KeyCode.LeftArrow);
+		Play.ToMainMenu(tv ? new[] { "--controller", "--tv" } : new[] { "--controller" });
+		foreach (string button in leftwards)
+		{
+			Play.Key(KeyCode.LeftArrow);
+			Assert.Equal(button, ControllerMapping.selectedButton);
+		}
 		Play.Key(KeyCode.JoystickButton0);
 		Assert.True(Submenu("m_optionsSubmenu").IsVisible);
 		Play.Key(KeyCode.UpArrow);
