@@ -11,14 +11,14 @@ public class UiButton : MonoBehaviour {
 		int const2 = btnTexture.width;
 		int defaultH = Screen.height;
 		int defaultW = Screen.width;
-		int imgRatio = defaultW / defaultH;
-		int imgRatio2 = const2 / const1;
+		float imgRatio = (float)defaultW / defaultH;
+		float imgRatio2 = (float)const2 / const1;
 		if (imgRatio2<imgRatio) {
 			scaledHeight = defaultH;
-			scaledWidth = defaultH * imgRatio2;
+			scaledWidth = (int)(defaultH * imgRatio2);
 		} else {
 			scaledWidth = defaultW;
-			scaledHeight = scaledWidth / imgRatio2;
+			scaledHeight = (int)(scaledWidth / imgRatio2);
 		}
 		renderer.material.mainTextureScale = new Vector2(scaledWidth, scaledHeight);
 	}

@@ -137,7 +137,7 @@ public class FSpriteEngine
 	{
 		GameObject go = new GameObject("FSpriteEngine clone");
 		go.transform.position = m_offset;
-		go.AddComponent<Renderer>().material = m_material;
+		go.AddComponent<MeshRenderer>().material = m_material;
 		return go;
 	}
 

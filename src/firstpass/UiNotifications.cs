@@ -217,7 +217,7 @@ public static class UiNotifications
 				}
 			}
 
-			for (int i = 0; i < s_currentPopup.m_pulseEntityIds.Count; i++)
+			for (int i = 0; popupOnScreen && i < s_currentPopup.m_pulseEntityIds.Count; i++)
 			{
 				float pulseScale = Mathf.Lerp(s_spritePulseMinimumScale, s_spritePulseMaximumScale, (Mathf.Sin (Time.realtimeSinceStartup * s_spritePulseSpeed) + 1f) / 2f);
 				s_currentPopup.m_pulseEntityEngines[i].setEntityPhysicalScale(s_currentPopup.m_pulseEntityIds[i], pulseScale * s_pulsingSpriteOriginalScales[i]);

@@ -107,7 +107,7 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public Renderer renderer => gameObject.GetComponent<Renderer>() ?? gameObject.AddComponent<Renderer>();
+		public Renderer renderer => gameObject.GetComponent<Renderer>() ?? gameObject.AddComponent<MeshRenderer>();
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 	}
 
@@ -154,11 +154,13 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class Renderer : Component
+	public abstract class Renderer : Component
 	{
 		Material m_material;
 		public Material material { get => m_material ??= new Material(); set => m_material = value; }
 	}
+
+	public class MeshRenderer : Renderer {}
 
 	public class Material : Object
 	{

@@ -152,6 +152,17 @@ public class MainMenuTests
 	}
 
 	[Fact]
+	public void OlderGoogleButtonFitsATallImageToAPortraitScreen()
+	{
+		Play.ToMainMenu("--screen", "720x1280");
+		UiButton button = new GameObject("Google").AddComponent<UiButton>();
+		button.btnTexture = new Texture2D(100, 200);
+		Play.Frames(1);
+		Vector2 size = button.renderer.material.mainTextureScale;
+		Assert.Equal((640f, 1280f), (size.x, size.y));
+	}
+
+	[Fact]
 	public void MiscPanelsAskToSignInFirstThenOpen()
 	{
 		Play.ToMainMenu();

@@ -196,5 +196,15 @@ public class NotificationTests
 		Play.Key(KeyCode.Return);
 		Assert.False(UiNotifications.popupOnScreen);
 		Assert.Equal(before, box.Count(s => s.active));
+
+		// a pulsing sprite gets its own size back when the touch removes the popup
+		MenuButton play = Play.Field<MenuButton>(Play.MenuState, "m_playButton");
+		float scale = play.m_entityEngine.m_entities[play.entityId].scale;
+		UiNotifications.AddTextUntilActionCompleted("Pulse", PopupAction.Touch, false, new List<int> { play.entityId }, new List<FEntityEngine> { play.m_entityEngine });
+		Play.Frames(20);
+		Assert.NotEqual(scale, play.m_entityEngine.m_entities[play.entityId].scale);
+		Host.Tap(1200, 400);
+		Assert.False(UiNotifications.popupOnScreen);
+		Assert.Equal(scale, play.m_entityEngine.m_entities[play.entityId].scale);
 	}
 }
