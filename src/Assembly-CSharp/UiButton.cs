@@ -7,18 +7,14 @@ public class UiButton : MonoBehaviour {
     private int scaledWidth = 0;
     // Use this for initialization
     void Start () {	
-		int const1 = btnTexture.height;
-		int const2 = btnTexture.width;
-		int defaultH = Screen.height;
-		int defaultW = Screen.width;
-		float imgRatio = (float)defaultW / defaultH;
-		float imgRatio2 = (float)const2 / const1;
-		if (imgRatio2<imgRatio) {
-			scaledHeight = defaultH;
-			scaledWidth = (int)(defaultH * imgRatio2);
+		float screenRatio = (float)Screen.width / Screen.height;
+		float imgRatio = (float)btnTexture.width / btnTexture.height;
+		if (imgRatio<screenRatio) {
+			scaledHeight = Screen.height;
+			scaledWidth = (int)(Screen.height * imgRatio);
 		} else {
-			scaledWidth = defaultW;
-			scaledHeight = (int)(scaledWidth / imgRatio2);
+			scaledWidth = Screen.width;
+			scaledHeight = (int)(scaledWidth / imgRatio);
 		}
 		renderer.material.mainTextureScale = new Vector2(scaledWidth, scaledHeight);
 	}
