@@ -96,7 +96,7 @@ public class MenuScene : IScene
 		m_fontEngineBig = new FFontEngine(ResourcesDataBank.Instance.RabbidsGoHomeFontMaterial, 800, Main.m_uiCam, 8, false, new FCrop(0, 0, 0, 0), ResourcesDataBank.Instance.RabbidsGoHomeFontProperties, Shader.Find("Font_bg"));
 		m_fontEngineBig.m_charSpacingScale = 1f;
 		m_fontEngineBig.setGlobalScale(0.75f);
-		prefab_titleScreenRabbid = (Resources.Load("InGame/Characters/UpgradeRabbit/rabbid_titlescreenPrefab") as GameObject);
+		prefab_titleScreenRabbid = Resources.Load("InGame/Characters/UpgradeRabbit/rabbid_titlescreenPrefab") as GameObject;
 		generateMenuBg();
 		m_titleScreenFlyingRabbid = new TitleScreenFlyingRabbid(Vector2.zero);
 		FDebug.Log("Menuscene loaded");
@@ -105,19 +105,19 @@ public class MenuScene : IScene
 
 	private void generateMenuBg()
 	{
-		FSpriteEngine fSpriteEngine = new FSpriteEngine(ResourcesDataBank.Instance.MenuBackgroundSheetMaterial, Main.m_mainCam, 0, 30, 1024, 1024, true, false);
-		int num = 7;
-		float num2 = -1024 * (num / 2);
-		for (int i = 0; i < num; i++)
+		FSpriteEngine newEngine = new FSpriteEngine(ResourcesDataBank.Instance.MenuBackgroundSheetMaterial, Main.m_mainCam, 0, 30, 1024, 1024, true, false);
+		int framesAmount = 7;
+		float moveByX = -1024 * (framesAmount / 2);
+		for (int k = 0; k < framesAmount; k++)
 		{
-			int index = fSpriteEngine.addSprite(new Vector2(num2, 0f), new FFrame(0f, 0f, 1024f, 1024f));
-			fSpriteEngine.setSpriteDimensions(index, 1024f, 1024f);
-			fSpriteEngine.setSpriteColor(index, Color.white);
-			num2 += 1024f;
+			int spriteId = newEngine.addSprite(new Vector2(moveByX, 0f), new FFrame(0f, 0f, 1024f, 1024f));
+			newEngine.setSpriteDimensions(spriteId, 1024f, 1024f);
+			newEngine.setSpriteColor(spriteId, Color.white);
+			moveByX += 1024f;
 		}
-		m_menuBg = fSpriteEngine.cloneAsGameObject();
+		m_menuBg = newEngine.cloneAsGameObject();
 		m_menuBg.name = "Menu Background";
-		fSpriteEngine.destroy();
+		newEngine.destroy();
 	}
 
 	public void setMenuBgXOffset(float xOffset)

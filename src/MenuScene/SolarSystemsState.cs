@@ -99,10 +99,10 @@ public class SolarSystemsState : State
             m_shopButton.setPressedFrame(FrameData.get(SpriteFrame.SHOP_BUTTON_HIGHLIGHTED));
         }
 
-        FFrame gg = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_X);
+        FFrame ffX = FrameData.get(SpriteFrame.CONTROLLER_BUTTON_X);
 
-        Vector2 posX = new Vector2(m_shopButton.touchSize.x / 3f - gg.width, -(m_shopButton.touchSize.y / 3f - gg.height));
-        m_shopButton.addControllerShortCut(gg, posX);
+        Vector2 posX = new Vector2(m_shopButton.touchSize.x / 3f - ffX.width, -(m_shopButton.touchSize.y / 3f - ffX.height));
+        m_shopButton.addControllerShortCut(ffX, posX);
 
         m_scene.m_uiEntityEngine.addEntityTween(m_shopButton.m_entityId, TweenProperty.position, TweenStyle.ease_in_out_back, 
                                                 m_shopButton.originalPosition + new Vector2(0f, -500f),
