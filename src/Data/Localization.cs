@@ -4,7 +4,7 @@ using UnityEngine;
 
 public enum Language { En, Fr, It, Ge, Sp, Br, CHI, JPN, KOR, RUS }
 
-// Texts; the solar system names keep 109..120 (LevelUnlock uses 109 + system).
+// Texts; the solar system names keep 109..120.
 public enum StringID
 {
 	ADCOLONY_NO_VIDEO_TEXT, EXIT, EXIT_CONFIRMATION_TEXT, GGS_GOOGLE_SIGNIN, NEWS_NOCONNECTION_TITLE, OK, RESUME,

@@ -1,6 +1,6 @@
 using System;
 
-// Sprite sheet frames; the HUD planets keep 122..133 (LevelUnlock uses 120 + system + 2).
+// Sprite sheet frames; the HUD planets keep 122..133.
 public enum SpriteFrame
 {
 	EMPTY,

@@ -272,7 +272,7 @@ public class MissionSelection
 		e.createEntitySprite(m_entityId, s, Vector3.zero, FrameData.get(SpriteFrame.STAR_FULL));
 		e.setEntityPhysicalScale(m_entityId, 0.5f * gs);
 		MenuText.add(e, m_entityId, Main.m_fontEngineSmall, stars + "/" + Missions.missionCount * 3, pos + new Vector2(15f * gs, 0f), 0.6f, FAlign.LEFT);
-		MenuText.add(e, m_entityId, Main.m_fontEngineSmall, Strings.get((StringID)(109 + system)), new Vector2(0f, Screen.height * 0.5f - 25f * gs), 0.8f, FAlign.CENTER);
+		MenuText.add(e, m_entityId, Main.m_fontEngineSmall, Strings.get(StringID.SYSTEM_0 + system), new Vector2(0f, Screen.height * 0.5f - 25f * gs), 0.8f, FAlign.CENTER);
 	}
 
 	public void destroy()

@@ -142,7 +142,7 @@ public class StarMap : UiEntityBase
 		e.initEntityLogic(m_entityId, this);
 		for (int i = 0; i < systems.Length; i++)
 		{
-			systems[i] = new SystemButton(FrameData.get((SpriteFrame)(122 + i)), new Vector2((i % 6 - 2.5f) * 70f, i < 6 ? 35f : -45f) * gs, e, s);
+			systems[i] = new SystemButton(FrameData.get(SpriteFrame.HUD_PLANET_0 + i), new Vector2((i % 6 - 2.5f) * 70f, i < 6 ? 35f : -45f) * gs, e, s);
 			if (!isUnlocked(i))
 				systems[i].addImage(FrameData.get(SpriteFrame.LOCK_ICON), Vector2.zero);
 		}
@@ -163,7 +163,7 @@ public class StarMap : UiEntityBase
 		m_selectedSystem = i;
 		systems[i].setHighlightedWorld(p_highlight);
 		m_spriteEngine.setSpritePosition(m_indicatorId, systems[i].originalPosition);
-		m_fontEngine.createString(m_nameId, Strings.get((StringID)(109 + i)), 0.8f * Main.m_globalSizeScale, FAlign.CENTER, FAlign.CENTER);
+		m_fontEngine.createString(m_nameId, Strings.get(StringID.SYSTEM_0 + i), 0.8f * Main.m_globalSizeScale, FAlign.CENTER, FAlign.CENTER);
 	}
 
 	public override void update()

@@ -328,13 +328,13 @@ public static class UiNotifications
 				Material tutorialMaterial = ResourcesDataBank.Instance.TutorialMaterial;
 				tutorialMaterial.mainTexture = texture;
 				FSpriteEngine imageSpriteEngine = new FSpriteEngine(tutorialMaterial, Main.m_uiCam, 8, 10, texture.width, texture.height, true, false);
-				imageSpriteEngine.addSprite(Vector2.zero, new FFrame(0f, 0f, (float)texture.width, (float)texture.height));
+				imageSpriteEngine.addSprite(Vector2.zero, new FFrame(0f, 0f, texture.width, texture.height));
 				popupEntityId = imageSpriteEngine.createEntityFromEngineAndClear(m_entityEngine, Vector2.zero);
 				imageSpriteEngine.destroy();
 				button1 = new MenuButton(new FFrame(0f, 0f, 0f, 0f), origin, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
 				button1.setTouchArea(new Vector2(9999f, 9999f));
 				button1.setOrder(1000);
-				m_entityEngine.setEntityTouchRect(popupEntityId, new Vector2((float)(Screen.width * 5), (float)(Screen.height * 5)), true);
+				m_entityEngine.setEntityTouchRect(popupEntityId, new Vector2(Screen.width * 5, Screen.height * 5), true);
 				m_entityEngine.setEntityOrder(popupEntityId, 500f);
 				m_entityEngine.setEntityPhysicalScale(popupEntityId, 0.5f * Main.m_globalSizeScale);
 				m_entityEngine.setEntityVisualScale(popupEntityId, 0f);
@@ -413,7 +413,7 @@ public static class UiNotifications
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
 					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
 					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
-					Vector2 slideOffset = new Vector2(0f, (float)((double)(-(double)backgroundFrame.height) * (double)scale));
+					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
 					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
 					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
@@ -457,7 +457,7 @@ public static class UiNotifications
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
 					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
 					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
-					Vector2 slideOffset = new Vector2(0f, (float)((double)(-(double)backgroundFrame.height) * (double)scale));
+					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
 					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
 					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
@@ -477,9 +477,9 @@ public static class UiNotifications
 					int unlockBgSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos + new Vector2(0f, -50f) * scale, FrameData.get(SpriteFrame.POPUP_LEVEL_UNLOCK_BG));
 					m_spriteEngine2.setSpriteOrder(unlockBgSpriteId, -10);
 					m_spriteEngine2.setSpriteScale(unlockBgSpriteId, 1.2f * scale);
-					int planetSpriteId = m_entityEngine.createEntitySprite(popupEntityId, hudPlanetsSpriteEngine, backgroundPos + new Vector2(0f, -50f) * scale, FrameData.get((SpriteFrame)(120 + val + 2)));
+					int planetSpriteId = m_entityEngine.createEntitySprite(popupEntityId, hudPlanetsSpriteEngine, backgroundPos + new Vector2(0f, -50f) * scale, FrameData.get(SpriteFrame.HUD_PLANET_0 + val));
 					hudPlanetsSpriteEngine.setSpriteScale(planetSpriteId, scale);
-					string levelName = Strings.get((StringID)(109 + val));
+					string levelName = Strings.get(StringID.SYSTEM_0 + val);
 					int levelNameId = m_fontEngine2.createDropShadowString(levelName.ToUpper(), backgroundPos + new Vector2(4f, -164f) * scale, 1.1f * scale, Color.white, FAlign.CENTER, FAlign.CENTER);
 					m_fontEngine2.rotateString(levelNameId, 5f);
 					m_entityEngine.addEntitySprite(popupEntityId, levelNameId, m_fontEngine2.m_spriteEngine, false);
@@ -511,7 +511,7 @@ public static class UiNotifications
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
 					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
 					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
-					Vector2 slideOffset = new Vector2(0f, (float)((double)(-(double)backgroundFrame.height) * (double)scale));
+					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
 					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
 					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
@@ -583,7 +583,7 @@ public static class UiNotifications
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f - 40f);
 					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_googleServicesSpriteEngine, backgroundPos, backgroundFrame);
 					m_googleServicesSpriteEngine.setSpriteScale(backgroundSpriteId, scale);
-					Vector2 slideOffset = new Vector2(0f, (float)((double)(-(double)backgroundFrame.height) * (double)scale));
+					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
 					Vector2 startPos = m_googleServicesSpriteEngine.m_sprites[backgroundSpriteId].globalPos;
 					Vector2 endPos = m_googleServicesSpriteEngine.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(341f, 255f) * scale + backgroundPos;
@@ -638,7 +638,7 @@ public static class UiNotifications
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
 					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
 					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
-					Vector2 slideOffset = new Vector2(0f, (float)((double)(-(double)backgroundFrame.height) * (double)scale));
+					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
 					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
 					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
