@@ -6,9 +6,9 @@ public static class UiNotifications
 {
 	public static bool popupOnScreen;
 	private static FEntityEngine m_entityEngine;
-	private static FSpriteEngine m_spriteEngine2;
+	private static FSpriteEngine m_popupSpriteEngine;
 	public static FFontEngine m_fontEngine;
-	public static FFontEngine m_fontEngine2;
+	public static FFontEngine m_notificationFontEngine;
 	public static FSpriteEngine m_googleServicesSpriteEngine;
 	private static FSpriteEngine tutorialPopupSpriteEngine;
 	private static Material tutPopupMaterial;
@@ -57,10 +57,10 @@ public static class UiNotifications
 		m_fontEngine = new FFontEngine(ResourcesDataBank.Instance.BillyFontMaterial, 1000, Main.m_uiCam, 8, true, new FCrop(0, 0, 0, 0), ResourcesDataBank.Instance.BillyFontProperties, null, true, 1.1f);
 		m_fontEngine.m_charSpacingScale = 1f;
 		m_fontEngine.setGlobalScale(0.6f);
-		m_fontEngine2 = new FFontEngine(ResourcesDataBank.Instance.NotificationFontMaterial, 200, Main.m_uiCam, 8, false, new FCrop(0, 0, 0, 0), ResourcesDataBank.Instance.NotificationFontProperties, Shader.Find("NotificationFont"), true, 1f);
-		m_fontEngine2.m_charSpacingScale = 1f;
-		m_fontEngine2.setGlobalScale(0.75f);
-		m_spriteEngine2 = new FSpriteEngine(ResourcesDataBank.Instance.MenuSheet3Material, Main.m_uiCam, 8, 100, 2048, 2048, true, true, new Vector3(0f, 0f, -0.1f));
+		m_notificationFontEngine = new FFontEngine(ResourcesDataBank.Instance.NotificationFontMaterial, 200, Main.m_uiCam, 8, false, new FCrop(0, 0, 0, 0), ResourcesDataBank.Instance.NotificationFontProperties, Shader.Find("NotificationFont"), true, 1f);
+		m_notificationFontEngine.m_charSpacingScale = 1f;
+		m_notificationFontEngine.setGlobalScale(0.75f);
+		m_popupSpriteEngine = new FSpriteEngine(ResourcesDataBank.Instance.MenuSheet3Material, Main.m_uiCam, 8, 100, 2048, 2048, true, true, new Vector3(0f, 0f, -0.1f));
 		popupOnScreen = false;
 		m_googleServicesSpriteEngine = new FSpriteEngine(ResourcesDataBank.Instance.GoogleServicesMaterial, Main.m_uiCam, 8, 400, 1024, 1024, true, true);
 		m_googleServicesSpriteEngine.spriteEngineGameObject.transform.position = new Vector3(0f, 0f, -0.1f);
@@ -77,17 +77,17 @@ public static class UiNotifications
 		{
 			m_fontEngine.update();
 		}
-		if (m_fontEngine2 != null)
+		if (m_notificationFontEngine != null)
 		{
-			m_fontEngine2.update();
+			m_notificationFontEngine.update();
 		}
 		if (m_googleServicesSpriteEngine != null)
 		{
 			m_googleServicesSpriteEngine.update();
 		}
-		if (m_spriteEngine2 != null)
+		if (m_popupSpriteEngine != null)
 		{
-			m_spriteEngine2.update();
+			m_popupSpriteEngine.update();
 		}
 	}
 
@@ -331,7 +331,7 @@ public static class UiNotifications
 				imageSpriteEngine.addSprite(Vector2.zero, new FFrame(0f, 0f, texture.width, texture.height));
 				popupEntityId = imageSpriteEngine.createEntityFromEngineAndClear(m_entityEngine, Vector2.zero);
 				imageSpriteEngine.destroy();
-				button1 = new MenuButton(new FFrame(0f, 0f, 0f, 0f), origin, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+				button1 = new MenuButton(new FFrame(0f, 0f, 0f, 0f), origin, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 				button1.setTouchArea(new Vector2(9999f, 9999f));
 				button1.setOrder(1000);
 				m_entityEngine.setEntityTouchRect(popupEntityId, new Vector2(Screen.width * 5, Screen.height * 5), true);
@@ -405,19 +405,19 @@ public static class UiNotifications
 				if (popupEntityId >= 0)
 				{
 					FFrame overlayFrame = FrameData.get(SpriteFrame.POPUP_BLACK_OVERLAY);
-					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, Vector2.zero, overlayFrame);
-					m_spriteEngine2.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
-					m_spriteEngine2.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
+					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, Vector2.zero, overlayFrame);
+					m_popupSpriteEngine.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
+					m_popupSpriteEngine.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
 					FFrame backgroundFrame = FrameData.get(SpriteFrame.POPUP_BACKGROUND);
 					float scale = Main.m_globalSizeScale * 0.5f;
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
-					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
-					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
+					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, backgroundPos, backgroundFrame);
+					m_popupSpriteEngine.setSpriteScale(backgroundSpriteId, scale);
 					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
-					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
-					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
+					Vector2 startPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos;
+					Vector2 endPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
-					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 					float textScale = 1.1f * scale;
 					Vector2 textPos = new Vector2(0f, backgroundPos.y - 65f * scale);
 					int shadowTextId = m_fontEngine.createTextBox(text, textPos + new Vector2(-1f, 1f), textScale, FAlign.CENTER, FAlign.CENTER, 490f * scale);
@@ -432,7 +432,7 @@ public static class UiNotifications
 					if (button1Text != null)
 					{
 						Vector2 button1Pos = backgroundPos + new Vector2(0f, -248f) * scale;
-						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_NEXT), origin + button1Pos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_NEXT), origin + button1Pos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 						button1.scaleTouchAreaBy(1.5f);
 					}
 					m_entityEngine.setEntityPosition(popupEntityId, startPos);
@@ -449,19 +449,19 @@ public static class UiNotifications
 				if (popupEntityId >= 0)
 				{
 					FFrame overlayFrame = FrameData.get(SpriteFrame.POPUP_BLACK_OVERLAY);
-					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, Vector2.zero, overlayFrame);
-					m_spriteEngine2.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
-					m_spriteEngine2.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
+					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, Vector2.zero, overlayFrame);
+					m_popupSpriteEngine.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
+					m_popupSpriteEngine.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
 					FFrame backgroundFrame = FrameData.get(SpriteFrame.POPUP_BACKGROUND);
 					float scale = Main.m_globalSizeScale * 0.5f;
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
-					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
-					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
+					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, backgroundPos, backgroundFrame);
+					m_popupSpriteEngine.setSpriteScale(backgroundSpriteId, scale);
 					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
-					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
-					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
+					Vector2 startPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos;
+					Vector2 endPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
-					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 					float textScale = 1.1f * scale;
 					Vector2 textPos = new Vector2(0f, backgroundPos.y + 100f * scale);
 					int shadowTextId = m_fontEngine.createTextBox(title, textPos + new Vector2(-1f, 1f), textScale, FAlign.CENTER, FAlign.CENTER, 600f * scale);
@@ -474,19 +474,19 @@ public static class UiNotifications
 					m_entityEngine.addEntitySprite(popupEntityId, mainTextId, m_fontEngine.m_spriteEngine, true);
 					m_fontEngine.setStringColor(mainTextId, ToolBox.getDoubleColor(108, 0, 117, 255));
 					FSpriteEngine hudPlanetsSpriteEngine = Main.m_gameScene.m_hudPlanetsSpriteEngine;
-					int unlockBgSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos + new Vector2(0f, -50f) * scale, FrameData.get(SpriteFrame.POPUP_LEVEL_UNLOCK_BG));
-					m_spriteEngine2.setSpriteOrder(unlockBgSpriteId, -10);
-					m_spriteEngine2.setSpriteScale(unlockBgSpriteId, 1.2f * scale);
+					int unlockBgSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, backgroundPos + new Vector2(0f, -50f) * scale, FrameData.get(SpriteFrame.POPUP_LEVEL_UNLOCK_BG));
+					m_popupSpriteEngine.setSpriteOrder(unlockBgSpriteId, -10);
+					m_popupSpriteEngine.setSpriteScale(unlockBgSpriteId, 1.2f * scale);
 					int planetSpriteId = m_entityEngine.createEntitySprite(popupEntityId, hudPlanetsSpriteEngine, backgroundPos + new Vector2(0f, -50f) * scale, FrameData.get(SpriteFrame.HUD_PLANET_0 + val));
 					hudPlanetsSpriteEngine.setSpriteScale(planetSpriteId, scale);
 					string levelName = Strings.get(StringID.SYSTEM_0 + val);
-					int levelNameId = m_fontEngine2.createDropShadowString(levelName.ToUpper(), backgroundPos + new Vector2(4f, -164f) * scale, 1.1f * scale, Color.white, FAlign.CENTER, FAlign.CENTER);
-					m_fontEngine2.rotateString(levelNameId, 5f);
-					m_entityEngine.addEntitySprite(popupEntityId, levelNameId, m_fontEngine2.m_spriteEngine, false);
+					int levelNameId = m_notificationFontEngine.createDropShadowString(levelName.ToUpper(), backgroundPos + new Vector2(4f, -164f) * scale, 1.1f * scale, Color.white, FAlign.CENTER, FAlign.CENTER);
+					m_notificationFontEngine.rotateString(levelNameId, 5f);
+					m_entityEngine.addEntitySprite(popupEntityId, levelNameId, m_notificationFontEngine.m_spriteEngine, false);
 					if (button1Text != null)
 					{
 						Vector2 button1Pos = backgroundPos + new Vector2(0f, -248f) * scale;
-						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_OK), origin + button1Pos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_OK), origin + button1Pos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 						button1.scaleTouchAreaBy(1.5f);
 					}
 					m_entityEngine.setEntityPosition(popupEntityId, startPos);
@@ -503,19 +503,19 @@ public static class UiNotifications
 				if (popupEntityId >= 0)
 				{
 					FFrame overlayFrame = FrameData.get(SpriteFrame.POPUP_BLACK_OVERLAY);
-					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, Vector2.zero, overlayFrame);
-					m_spriteEngine2.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
-					m_spriteEngine2.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
+					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, Vector2.zero, overlayFrame);
+					m_popupSpriteEngine.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
+					m_popupSpriteEngine.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
 					FFrame backgroundFrame = FrameData.get(SpriteFrame.POPUP_BACKGROUND);
 					float scale = Main.m_globalSizeScale * 0.5f;
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
-					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
-					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
+					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, backgroundPos, backgroundFrame);
+					m_popupSpriteEngine.setSpriteScale(backgroundSpriteId, scale);
 					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
-					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
-					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
+					Vector2 startPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos;
+					Vector2 endPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
-					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 					float textScale = 1.1f * scale;
 					Vector2 textPos = new Vector2(0f, backgroundPos.y - 65f * scale);
 					int shadowTextId = m_fontEngine.createTextBox(text, textPos + new Vector2(-1f, 1f), textScale, FAlign.CENTER, FAlign.CENTER, 490f * scale);
@@ -532,7 +532,7 @@ public static class UiNotifications
 						// Cancel button
 						#region
 						Vector2 button1Pos = backgroundPos + new Vector2(120f, -248f) * scale;
-						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_CANCEL), origin + button1Pos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_CANCEL), origin + button1Pos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 						button1.scaleTouchAreaBy(1f);
 						if (ControllerMapping.isControllerConnected())
 						{
@@ -545,7 +545,7 @@ public static class UiNotifications
 						// Ok button
 						#region
 						Vector2 button2Pos = backgroundPos + new Vector2(-110f, -248f) * scale;
-						button2 = new MenuButton(FrameData.get(SpriteFrame.POPUP_OK), origin + button2Pos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+						button2 = new MenuButton(FrameData.get(SpriteFrame.POPUP_OK), origin + button2Pos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 						if (ControllerMapping.isControllerConnected())
 						{
 							button2.setPressedFrame(FrameData.get(SpriteFrame.OK_BUTTON_HIGHLIGHTED));
@@ -575,9 +575,9 @@ public static class UiNotifications
 				if (popupEntityId >= 0)
 				{
 					FFrame overlayFrame = FrameData.get(SpriteFrame.POPUP_BLACK_OVERLAY);
-					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, Vector2.zero, overlayFrame);
-					m_spriteEngine2.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
-					m_spriteEngine2.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
+					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, Vector2.zero, overlayFrame);
+					m_popupSpriteEngine.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
+					m_popupSpriteEngine.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
 					FFrame backgroundFrame = FrameData.get(SpriteFrame.GGS_BACKGROUND);
 					float scale = Main.m_globalSizeScale * 0.5f;
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f - 40f);
@@ -629,20 +629,20 @@ public static class UiNotifications
 				if (popupEntityId >= 0)
 				{
 					FFrame overlayFrame = FrameData.get(SpriteFrame.POPUP_BLACK_OVERLAY);
-					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, Vector2.zero, overlayFrame);
-					m_spriteEngine2.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
-					m_spriteEngine2.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
+					int overlaySpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, Vector2.zero, overlayFrame);
+					m_popupSpriteEngine.setSpriteDimensions(overlaySpriteId, Screen.width * 5, Screen.height * 5);
+					m_popupSpriteEngine.setSpriteColor(overlaySpriteId, new Color(0f, 0f, 0f, 0.7f));
 
 					FFrame backgroundFrame = FrameData.get(SpriteFrame.POPUP_BACKGROUND);
 					float scale = Main.m_globalSizeScale * 0.5f;
 					Vector2 backgroundPos = new Vector2(0f, backgroundFrame.height * 0.5f * scale + Screen.height * 0.5f);
-					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_spriteEngine2, backgroundPos, backgroundFrame);
-					m_spriteEngine2.setSpriteScale(backgroundSpriteId, scale);
+					int backgroundSpriteId = m_entityEngine.createEntitySprite(popupEntityId, m_popupSpriteEngine, backgroundPos, backgroundFrame);
+					m_popupSpriteEngine.setSpriteScale(backgroundSpriteId, scale);
 					Vector2 slideOffset = new Vector2(0f, -backgroundFrame.height * scale);
-					Vector2 startPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos;
-					Vector2 endPos = m_spriteEngine2.m_sprites[backgroundSpriteId].globalPos + slideOffset;
+					Vector2 startPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos;
+					Vector2 endPos = m_popupSpriteEngine.m_sprites[backgroundSpriteId].globalPos + slideOffset;
 					Vector2 closeButtonPos = new Vector2(258f, 155f) * scale + backgroundPos;
-					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+					s_closeButton = new MenuButton(FrameData.get(SpriteFrame.POPUP_CLOSE), origin + closeButtonPos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 			
 
 					if (title != String.Empty)
@@ -662,13 +662,13 @@ public static class UiNotifications
 					if (button1Text != null)
 					{
 						Vector2 button1Pos = backgroundPos + new Vector2(120f, -248f) * scale;
-						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_CANCEL), origin + button1Pos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+						button1 = new MenuButton(FrameData.get(SpriteFrame.POPUP_CANCEL), origin + button1Pos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 						button1.scaleTouchAreaBy(1.5f);
 					}
 					if (button2Text != null)
 					{
 						Vector2 button2Pos = backgroundPos + new Vector2(-110f, -248f) * scale;
-						button2 = new MenuButton(FrameData.get(SpriteFrame.POPUP_OK), origin + button2Pos, 0.5f, m_entityEngine, m_spriteEngine2, FAlign.CENTER, FAlign.CENTER, false);
+						button2 = new MenuButton(FrameData.get(SpriteFrame.POPUP_OK), origin + button2Pos, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);
 						button2.scaleTouchAreaBy(1.5f);
 					}
 					m_entityEngine.setEntityPosition(popupEntityId, startPos);
@@ -806,7 +806,7 @@ public static class UiNotifications
 			nextPopupTimer = 10;
 			m_fontEngine.setGlobalScale(0.6f);
 			m_fontEngine.clear();
-			m_fontEngine2.clear();
+			m_notificationFontEngine.clear();
 			s_textId = -1;
 			popupEntityId = -1;
 		}

@@ -34,8 +34,8 @@ public class GameSceneTests
 		Assert.Equal(1, PlayerPrefs.GetInt("SolarSystemUnlocked1"));
 		Assert.Equal(0, PlayerPrefs.GetInt("SolarSystemUnlocked2"));
 		Assert.IsType<SolarSystemUnlockState>(scene.m_stateMachine.getCurrentState());
-		Assert.Equal(1, Shown(scene.m_hudPlanetsSpriteEngine, s => s.frame.Equals(FrameData.get((SpriteFrame)123))));
-		Assert.Equal(1, Shown(UiNotifications.m_fontEngine2.m_spriteEngine, s => s.text == Strings.get((StringID)110).ToUpper()));
+		Assert.Equal(1, Shown(scene.m_hudPlanetsSpriteEngine, s => s.frame.Equals(FrameData.get(SpriteFrame.HUD_PLANET_1))));
+		Assert.Equal(1, Shown(UiNotifications.m_notificationFontEngine.m_spriteEngine, s => s.text == Strings.get(StringID.SYSTEM_1).ToUpper()));
 		Assert.False(Play.Logged("Sound: VOIX_"));
 		Play.Tap(UiNotifications.button1);
 		Play.Frames(40);
