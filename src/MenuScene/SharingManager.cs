@@ -48,7 +48,7 @@ public class SharingManager : MonoBehaviour
 	{
 		if (instance != null)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 			return;
 		}
 		instance = this;
@@ -150,10 +150,7 @@ public class SharingManager : MonoBehaviour
 		{
 		case Service.Facebook:
 			Debug.Log("Marek Service.Facebook:");
-			FacebookAndroid.loginWithRequestedPermissions(new string[1]
-			{
-				"publish_stream"
-			});
+			FacebookAndroid.loginWithRequestedPermissions(new string[] { "publish_stream" });
 			break;
 		case Service.Twitter:
 			Debug.Log("Marek Service.Twitter:");
@@ -176,20 +173,20 @@ public class SharingManager : MonoBehaviour
 	{
 		if (pendingMessage != null)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary["link"] = shareLinkURL;
-			dictionary["name"] = shareLinkTitle;
+			Dictionary<string, string> parameters = new Dictionary<string, string>();
+			parameters["link"] = shareLinkURL;
+			parameters["name"] = shareLinkTitle;
 			if (shareImageURL.Length > 0)
 			{
-				dictionary["picture"] = shareImageURL;
+				parameters["picture"] = shareImageURL;
 			}
 			if (shareImageCaption.Length > 0)
 			{
-				dictionary["caption"] = shareImageCaption;
+				parameters["caption"] = shareImageCaption;
 			}
-			dictionary["description"] = pendingMessage;
+			parameters["description"] = pendingMessage;
 			Debug.Log("FACEBOOK :shareLinkURL  shareLinkTitle shareImageURL shareImageCaption" + shareLinkURL + shareLinkTitle + shareImageURL + shareImageCaption);
-			FacebookAndroid.showDialog("stream.publish", dictionary);
+			FacebookAndroid.showDialog("stream.publish", parameters);
 		}
 		pendingMessage = null;
 	}

@@ -3,7 +3,7 @@ using System;
 [Serializable]
 public class SpecialItemConf
 {
-    #region unity_schema_fields
+    #region serialized_fields
 	[UnityEngine.SerializeField]
     private float m_inflatedDuckForce;
     #endregion
