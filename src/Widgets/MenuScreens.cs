@@ -125,7 +125,7 @@ public class StarMap : UiEntityBase
 		}
 	}
 
-	public SystemButton[] systems = new SystemButton[12];
+	public SystemButton[] systems = new SystemButton[SolarSystems.systems.Length];
 	public int m_selectedSystem;
 	private FSpriteEngine m_spriteEngine;
 	private FFontEngine m_fontEngine;

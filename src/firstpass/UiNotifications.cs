@@ -265,8 +265,7 @@ public static class UiNotifications
 	public static int addPopupNotification(PopupType type, string title, string text, string button1Text, string button2Text, PopupAction p_action = PopupAction.None, bool p_pauseGame = false, List<int> p_pulseSpriteIds = null, List<FEntityEngine> p_pulseSpriteEngines = null, Popup.CallbackDelegate p_callback = null, float p_boxPositionX = -1, float p_boxPositionY = -1, float p_boxWidth = -1, float p_boxHeight = -1)
 	{
 		ControllerMapping.resetInput = true;
-		int capacity = popupQueue.Length;
-		if (popupQueueItems >= capacity)
+		if (popupQueueItems >= popupQueue.Length)
 		{
 			return -1;
 		}

@@ -25,7 +25,7 @@ public class SolarSystemUnlockState : State
 
         // Unlock Solar System 
         // attention commencer a 1 pour eviter le premier jeu : galaxy 0 solarsystem 0
-        for (int iSolarSystem = 1; iSolarSystem < 12; iSolarSystem++)
+        for (int iSolarSystem = 1; iSolarSystem < SolarSystems.systems.Length; iSolarSystem++)
         {
             // Uneloked bonus for special solar system.
             // Control needed star count is enougth
