@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The main menu's jobs, tapped or keyed as a player would.
+// The main menu's buttons and submenus, tapped or keyed as a player would.
 public class MainMenuTests
 {
 	static MenuButton Button(string name) { return Play.Field<MenuButton>(Play.MenuState, name); }
