@@ -59,12 +59,13 @@ public class NotificationTests
 	}
 
 	[Fact]
-	public void FacebookConnectsOnceOnlineAndStartedThenPostsAndLogsAFailedPost()
+	public void FacebookConnectsOnceOnlineAndStartedAndPostsOnlyOnceConnectedAndOnline()
 	{
 		Play.ToMainMenu("--offline");
 		forgetManagers();
 		FacebookShareManager fb = FacebookShareManager.Instance;
 		fb.OnMsdkInitialized();
+		fb.publishOnFacebookWall("Hello", "sdcard/ScreenShot.png");
 		Play.Frames(5);
 		Assert.False(fb.ConnectedToFacebook);
 		Config.mobileSDKInitialized = false;
@@ -72,11 +73,11 @@ public class NotificationTests
 		Play.Frames(5);
 		Assert.False(fb.ConnectedToFacebook);
 		Config.mobileSDKInitialized = true;
+		Play.Frames(1);
+		Assert.False(fb.ConnectedToFacebook);
+		Assert.False(Play.Logged("MSDK wall post"));
 		Play.Frames(5);
 		Assert.True(fb.ConnectedToFacebook);
-
-		fb.publishOnFacebookWall("Hello", "sdcard/ScreenShot.png");
-		Play.Frames(5);
 		Assert.True(Play.Logged("MSDK wall post: Hello"));
 		char id = Host.Log.Last(l => l.StartsWith("Facebook publish requestId")).Last();
 		Assert.Equal(MSDK.msdk_Status.NONE, MSDK.Wall_StatusPublish(id));
@@ -85,7 +86,10 @@ public class NotificationTests
 		Host.Internet = false;
 		fb.publishOnFacebookWall("Offline", "sdcard/ScreenShot.png");
 		Play.Frames(5);
-		Assert.True(Play.Logged("Facebook publish failure: request returned FAILED"));
+		Assert.False(Play.Logged("MSDK wall post: Offline"));
+		Host.Internet = true;
+		Play.Frames(5);
+		Assert.True(Play.Logged("MSDK wall post: Offline"));
 	}
 
 	[Fact]

@@ -82,7 +82,7 @@ public class FacebookShareManager : MonoBehaviour
 
 	private IEnumerator publishOnFacebookWallCoroutine(string message, string imagePath)
 	{
-		while (!MSDKTracking.hasInternet() && !m_connectedToFacebook)
+		while (!MSDKTracking.hasInternet() || !m_connectedToFacebook)
 		{
 			yield return null;
 		}
