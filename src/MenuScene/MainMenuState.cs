@@ -606,7 +606,7 @@ public class MainMenuState : State
 			}
 			setSelectedButton("m_playButton");
 
-			
+			if(MSDKTracking.hasInternet())
 		    UiNotifications.addPopupNotification(PopupType.GoogleServicesSignIn, 
 		                                     null, 
 		                                     Strings.get(StringID.GGS_GOOGLE_SIGNIN), 

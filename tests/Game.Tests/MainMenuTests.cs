@@ -134,14 +134,13 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void GoogleButtonOfflineToastsThenItsPopupSignsInAndTheButtonHides()
+	public void GoogleButtonOfflineOnlyToastsThenOnlineItsPopupSignsInAndTheButtonHides()
 	{
 		Play.ToMainMenu("--offline");
 		Play.Tap(Button("m_googleServices"));
 		Assert.True(Play.Logged("Toast: "));
-		Assert.Equal(PopupType.GoogleServicesSignIn, UiNotifications.popupType);
-		Answer(UiNotifications.button1);
-		Assert.True(Play.Logged("Google sign-in: no connection"));
+		Play.Frames(15);
+		Assert.False(UiNotifications.popupOnScreen);
 		Play.ToMainMenu();
 		Play.Tap(Button("m_googleServices"));
 		Assert.False(Play.Logged("Toast: "));
