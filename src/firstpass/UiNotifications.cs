@@ -328,6 +328,7 @@ public static class UiNotifications
 				tutorialMaterial.mainTexture = texture;
 				FSpriteEngine imageSpriteEngine = new FSpriteEngine(tutorialMaterial, Main.m_uiCam, 8, 10, texture.width, texture.height, true, false);
 				imageSpriteEngine.addSprite(Vector2.zero, new FFrame(0f, 0f, texture.width, texture.height));
+				m_entityEngine.removeEntity(popupEntityId);
 				popupEntityId = imageSpriteEngine.createEntityFromEngineAndClear(m_entityEngine, Vector2.zero);
 				imageSpriteEngine.destroy();
 				button1 = new MenuButton(new FFrame(0f, 0f, 0f, 0f), origin, 0.5f, m_entityEngine, m_popupSpriteEngine, FAlign.CENTER, FAlign.CENTER, false);

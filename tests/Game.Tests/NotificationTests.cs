@@ -153,9 +153,14 @@ public class NotificationTests
 	public void PopupClosesByItsButtons(PopupType p_type, string p_button, string p_log)
 	{
 		Play.ToMainMenu();
+		FEntity[] entities = Main.m_menuScene.m_uiEntityEngine.m_entities;
+		int active = entities.Count(e => e.active);
 		show(p_type);
 		Play.Tap(p_button == "1" ? UiNotifications.button1 : p_button == "2" ? UiNotifications.button2 : UiNotifications.s_closeButton);
 		Assert.Equal(p_log == "Application.Quit", UiNotifications.popupOnScreen);
+		Play.Frames(15);
+		// a closed popup leaves no entity behind in the menu
+		Assert.True(UiNotifications.popupOnScreen || p_type == PopupType.LevelUnlock || entities.Count(e => e.active) == active);
 		Assert.Equal(p_button == "1", UiNotifications.ClickedButton1);
 		Assert.Equal(p_button == "2", UiNotifications.ClickedButton2);
 		Assert.True(p_log == null || Play.Logged(p_log));
