@@ -16,7 +16,7 @@ public class UiButton : MonoBehaviour {
 			scaledWidth = Screen.width;
 			scaledHeight = (int)(scaledWidth / imgRatio);
 		}
-		renderer.material.mainTextureScale = new Vector2(scaledWidth, scaledHeight);
+		renderer.material.mainTextureScale = new Vector2((float)Screen.width / scaledWidth, (float)Screen.height / scaledHeight);
 	}
 	
 	void OnGUI() {

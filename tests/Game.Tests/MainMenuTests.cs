@@ -158,7 +158,7 @@ public class MainMenuTests
 		button.btnTexture = new Texture2D(100, 200);
 		Play.Frames(1);
 		Vector2 size = button.renderer.material.mainTextureScale;
-		Assert.Equal((640f, 1280f), (size.x, size.y));
+		Assert.Equal((1.125f, 1f), (size.x, size.y));
 	}
 
 	[Fact]
